@@ -1,0 +1,21 @@
+/*
+ * Writes both dropdowns' selected indexes to a label when the button is clicked, and treats -1 on
+ * the placeholder dropdown as no selection.
+ */
+using UnityEngine;
+using TMPro;
+
+public class DropdownSample : MonoBehaviour
+{
+    [SerializeField] private TextMeshProUGUI text;
+    [SerializeField] private TMP_Dropdown dropdownWithoutPlaceholder;
+    [SerializeField] private TMP_Dropdown dropdownWithPlaceholder;
+
+    public void OnButtonClick()
+    {
+        text.text = dropdownWithPlaceholder.value > -1
+            ? "Selected values:\n" +
+              $"{dropdownWithoutPlaceholder.value} - {dropdownWithPlaceholder.value}"
+            : "Error: Please make a selection";
+    }
+}
