@@ -48,9 +48,7 @@ public class AudioManager : MonoBehaviour
                 music[music.Length - 1] = s;
             }
 
-            // This matches "Weapon" while the mixer switch below matches "Weapons", so one type
-            // string cannot hit both.
-            if (s.type == "Weapon")
+            if (s.type == "Weapons")
             {
                 Array.Resize(ref weapons, weapons.Length + 1);
                 weapons[weapons.Length - 1] = s;

@@ -274,7 +274,7 @@ public class GunSystems : MonoBehaviour
         reloadSpeed = gunInstance.reloadSpeed;
         damage = gunInstance.damage;
         distanceFromMouse = gunInstance.distanceFromMouse;
-        animator = currentGun.GetComponentInChildren<Animator>();
+        animator = currentGun.GetComponentInChildren<Animator>(true);
 
         currentGun.transform.localPosition = new Vector2(distanceFromMouse.x, distanceFromMouse.y);
 
