@@ -313,6 +313,8 @@ namespace UnityEngine
                 rb.velocity.y -= 9.81f * rb.gravityScale * fixedStep;
                 rb.transform.position += (Vector3)(rb.velocity * fixedStep);
             }
+            // A contact ends when either collider is disabled, deactivated or destroyed.
+            touching.RemoveWhere(t => !t.Item1.Live || !t.Item2.Live);
             var colliders = components.OfType<CircleCollider2D>().Where(c => c.Live).ToList();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -344,13 +346,12 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (var behaviour in a.gameObject.components.OfType<MonoBehaviour>().ToList())
+            foreach (var (self, other) in new[] { (a, b), (b, a) })
             {
-                Send(behaviour, message, b);
-            }
-            foreach (var behaviour in b.gameObject.components.OfType<MonoBehaviour>().ToList())
-            {
-                Send(behaviour, message, a);
+                foreach (var behaviour in self.gameObject.components.OfType<MonoBehaviour>().ToList())
+                {
+                    Send(behaviour, message, other);
+                }
             }
         }
 
@@ -405,7 +406,6 @@ namespace UnityEngine
             objects.RemoveAll(o => o.destroyed);
             components.RemoveAll(c => c.destroyed);
             pending.RemoveAll(p => p.target.destroyed);
-            touching.RemoveWhere(t => t.Item1.destroyed || t.Item2.destroyed);
         }
     }
 }

@@ -148,7 +148,7 @@ public class GameTests
         Assert.True(stat.coinCount > 0);
         Assert.Equal(stat.coinCount.ToString(), Play.Text("CoinTextShop"));
         Assert.Contains(Play.Text("Speech"), new[] { "Welcome back, diver!", "Fresh stock today.", "Coins first, questions later." });
-        Assert.Equal(3, new[] { 1, 2, 3 }.Select(i => Play.Item(i).upgradeName.text).Distinct().Count());
+        Assert.Equal(3, Play.ItemNames().Distinct().Count());
         Assert.Null(GameObject.Find("Gun"));
         Assert.Null(GameObject.Find("HUD"));
 
@@ -175,13 +175,13 @@ public class GameTests
     static void Buy(string name)
     {
         var stat = Play.Stat;
-        for (int i = 0; i < 100 && !new[] { 1, 2, 3 }.Any(b => Play.Item(b).upgradeName.text == name); i++)
+        for (int i = 0; i < 100 && !Play.ItemNames().Contains(name); i++)
         {
             var coins = stat.coinCount;
             Play.Run("press Reroll", "wait 0.02");
             Assert.Equal(coins - 10, stat.coinCount);
         }
-        var button = new[] { 1, 2, 3 }.First(b => Play.Item(b).upgradeName.text == name);
+        var button = System.Array.IndexOf(Play.ItemNames(), name) + 1;
         var (before, item, cost) = (stat.coinCount, Play.Item(button).item, int.Parse(Play.Item(button).cost.text));
         Play.Run("press Item" + button);
         Assert.Equal(before - cost, stat.coinCount);
@@ -210,11 +210,11 @@ public class GameTests
         Play.Run("press Item1");
         Assert.Contains("Make rare gun things", Play.Output.ToString());
         Assert.Empty(shop.rareShopItems);
-        Assert.DoesNotContain("Golden Pistol", new[] { 1, 2, 3 }.Select(i => Play.Item(i).upgradeName.text));
+        Assert.DoesNotContain("Golden Pistol", Play.ItemNames());
 
         shop.commonShopItems = new ShopItems[0];
         shop.ChangeShopItems();
-        Assert.All(new[] { 1, 2, 3 }, i => Assert.Equal("Sold Out", Play.Item(i).upgradeName.text));
+        Assert.All(Play.ItemNames(), n => Assert.Equal("Sold Out", n));
         var coins = Play.Stat.coinCount;
         Play.Run("press Item2");
         Assert.Equal("Looks like i'm all out of that one!", Play.Text("Speech"));

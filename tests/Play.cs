@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -76,4 +77,5 @@ static class Play
     }
 
     public static ShopItemDisplay Item(int button) => Find<ShopItemDisplay>("Item" + button);
+    public static string[] ItemNames() => new[] { Item(1), Item(2), Item(3) }.Select(i => i.upgradeName.text).ToArray();
 }
