@@ -90,6 +90,7 @@ public class Drops : MonoBehaviour
                         break;
                 }
 
+                statManager.roundOver.RemoveListener(Collect);
                 Destroy(gameObject);
             }
         }

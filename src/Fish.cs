@@ -142,6 +142,14 @@ public class Fish : MonoBehaviour
 
     public void Die(bool x)
     {
+        // A fish dies once: disabling it turns away later hits and deleters until it is destroyed
+        // at the end of the frame.
+        if (!enabled)
+        {
+            return;
+        }
+        enabled = false;
+
         if (!fishSpawner.menu)
         {
             // A fish leaving the screen costs the player one health unless it is a HeartFish.

@@ -318,7 +318,8 @@ public class ShopManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Appended assets become buyable only once AddItemsToShop wraps them in ShopItems.
+    /// Appended assets are wrapped in ShopItems at once, so an upgrade added after Start is offered
+    /// too.
     /// </summary>
     public void AddUpgrades(ShopItemsSO item, bool isCommon)
     {
@@ -332,6 +333,7 @@ public class ShopManager : MonoBehaviour
             Array.Resize(ref rareShopItemsSO, rareShopItemsSO.Length + 1);
             rareShopItemsSO[rareShopItemsSO.Length - 1] = item;
         }
+        AddItemsToShop();
     }
 
     public void AddGunToArray(GunInstance gunInstance)

@@ -222,6 +222,18 @@ public class GameTests
     }
 
     [Fact]
+    public void AnUpgradeAddedAfterTheShopStartedIsOffered()
+    {
+        var shop = Play.ToShop();
+        var crown = ScriptableObject.CreateInstance<ShopItemsSO>();
+        crown.upgradeName = "Crown";
+        shop.AddUpgrades(crown, false);
+        shop.rarePercent = 100;
+        shop.ChangeShopItems();
+        Assert.Contains("Crown", Play.ItemNames());
+    }
+
+    [Fact]
     public void SundayEndsWithTheBossAndWeekTwoFollows()
     {
         Play.ToShop();
