@@ -82,7 +82,7 @@ public class FishSpawner : MonoBehaviour
         {
             // Each fish is tried against its weight over the weight still left, so the last
             // remaining fish is certain, giving each fish weight/total overall.
-            if (Random.Range(0f, 1f) <= (float)currentWeight[fishNumber] / (float)totalSubtractableWeight)
+            if (Random.Range(0f, 1f) <= (float)currentWeight[fishNumber] / totalSubtractableWeight)
             {
                 fishPicked = true;
                 if (fishSpawningActive)

@@ -111,7 +111,7 @@ public class StatManager : MonoBehaviour
     {
         // The clamp to 1–8 matches the eight heart slots; for example, raising max health from 3
         // to 4 activates the container at hearts[3, 0].
-        maxHealthCount = Mathf.Clamp(maxHealthCount + extraHealth, 1, 8);
+        maxHealthCount = Mathf.Clamp(maxHealthCount + extraHealth, 1, maxPossibleHealth);
         hearts[maxHealthCount - 1, 0].SetActive(true);
     }
 
