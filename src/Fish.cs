@@ -99,7 +99,7 @@ public class Fish : MonoBehaviour
     {
         if (healthBarInstance != null)
         {
-            // Eases the bar toward health/maxHealth, closing two thirds of the gap each physics
+            // Eases the bar toward health/maxHealth, closing a third of the gap each physics
             // step.
             healthBarFill.GetComponent<UnityEngine.UI.Image>().fillAmount = ((healthBarFill.GetComponent<UnityEngine.UI.Image>().fillAmount - (health/maxHealth))/1.5f) + (health/maxHealth);
         }
@@ -113,9 +113,9 @@ public class Fish : MonoBehaviour
         }
     }
 
-    public void Damage(bool x, float y)
+    public void Damage(bool shot, float amount)
     {
-        if (x)
+        if (shot)
         {
             Instantiate(statManager.bloodParticles, transform.position, transform.rotation);
 
@@ -124,7 +124,7 @@ public class Fish : MonoBehaviour
         }
 
         // The bar only spawns on the first hit that does not kill, so one-shot fish never get one.
-        if (health == maxHealth && health - y > 0)
+        if (health == maxHealth && health - amount > 0)
         {
             healthBarInstance = Instantiate(healthBar);
             healthBarInstance.transform.SetParent(GameObject.Find("HealthBars").transform);
@@ -132,15 +132,15 @@ public class Fish : MonoBehaviour
             healthBarFill = healthBarInstance.transform.Find("HealthBar").gameObject;
         }
 
-        health -= y;
+        health -= amount;
 
         if (health <= 0)
         {
-            Die(x);
+            Die(shot);
         }
     }
 
-    public void Die(bool x)
+    public void Die(bool shot)
     {
         // A fish dies once: disabling it turns away later hits and deleters until it is destroyed
         // at the end of the frame.
@@ -153,14 +153,14 @@ public class Fish : MonoBehaviour
         if (!fishSpawner.menu)
         {
             // A fish leaving the screen costs the player one health unless it is a HeartFish.
-            if (x == false && type != "HeartFish")
+            if (shot == false && type != "HeartFish")
             {
                 statManager.ChangeHealth(-1);
             }
 
             if (drop != null)
             {
-                if (x == true)
+                if (shot == true)
                 {
                     // Random.Range on ints excludes the top, so +1 allows up to maxDropCount
                     // drops.

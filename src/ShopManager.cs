@@ -172,7 +172,7 @@ public class ShopManager : MonoBehaviour
         }
     }
 
-    private void UpgradeItem(string upgradeName, string effect, string type, float quantity)
+    private void UpgradeItem(string gunName, string effect, string type, float quantity)
     {
         // Every owned gun whose gunName matches receives the effect, and an effect string not
         // listed below changes nothing.
@@ -182,7 +182,7 @@ public class ShopManager : MonoBehaviour
             for (int i = 0; i < gunSystems.ownedGuns.Length; i++) //check all gun types in magazine
             {
                 var currentGunInstance = gunSystems.ownedGuns[i].GetComponent<GunInstance>();
-                if (currentGunInstance.gunName == upgradeName) //if names match apply the specific update
+                if (currentGunInstance.gunName == gunName) //if names match apply the specific update
                 {
                     switch (effect)
                     {
