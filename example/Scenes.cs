@@ -134,7 +134,7 @@ public static class Scenes
         stat.coinTextShop = Text("CoinTextShop", stat.Shop, "0");
         stat.coinAnimatorShop = stat.coinTextShop.gameObject.AddComponent<Animator>();
         shop.buttons = new GameObject[3];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < shop.buttons.Length; i++)
         {
             var index = i;
             var item = shop.buttons[i] = Button("Item" + (i + 1), stat.Shop, () => shop.OnItemButtonClick(index));
